@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Static helper class with no members.
+/// </summary>
+public class PVUtil 
+{
+}
