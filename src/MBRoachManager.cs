@@ -169,7 +169,7 @@ public class MBRoachManager : MBMutator
         GameObject audioObj = ObjectPoolManager.CreatePooled(MBGameManager.Instance().audioSourcePrefab, transform.position, transform.rotation);
 
         MBAudioSource a = audioObj.GetComponent<MBAudioSource>();
-        a.Play(splatterObj.transform, splatterClips, 100);
+        a.Play(splatterObj.transform, splatterClips, 100, null);
     }
 
     public void SetIdleTime(float min, float max)

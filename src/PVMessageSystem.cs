@@ -4,6 +4,8 @@ using UnityEngine;
 public class PVMessage {
 }
 
+public delegate void PVMessageHandler<T>(PVMessage msg) where T : PVMessage;
+
 /// <summary>
 /// A per-type queue that buffers messages until ProcessMessages delivers them.
 /// </summary>
