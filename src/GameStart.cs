@@ -476,7 +476,12 @@ public static class GameStart
 			Button("Leaderboard", board, "OnLeaderboard", "btn_leaderboards", 0.75f, 0.16f) };
 
 		GameObject[] screens = { title, newGame, credits, developer, pause, gameOver, resultsObj };
-		foreach (GameObject screen in screens) screen.SetActiveRecursively(false);
+		// A screen wakes with the level, idle; its children appear when it starts
+		foreach (GameObject screen in screens)
+		{
+			screen.GetComponent<MBGameState>().enabled = false;
+			foreach (Transform child in screen.transform) child.gameObject.SetActiveRecursively(false);
+		}
 		gameManager.gameStates = new GameObject[] { title, newGame, credits, developer, classic.gameObject, tutorialMode.gameObject,
 			order.gameObject, roachMode.gameObject, debugMode.gameObject, spawnDebug.gameObject, pause, gameOver, resultsObj };
 	}
