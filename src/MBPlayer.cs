@@ -23,7 +23,10 @@ public class MBPlayer : MonoBehaviour {
 
         for (int i = 0; i < slices.Length; i++ )
         {
-			slices[i] = new MBSliceDetectorEditor(i);
+            if (Application.platform == RuntimePlatform.IPhonePlayer)
+                slices[i] = new MBSliceDetectorMobile(i);
+            else
+                slices[i] = new MBSliceDetectorEditor(i);
         }
 	}
 
@@ -35,9 +38,11 @@ public class MBPlayer : MonoBehaviour {
 	// Update is called once per frame
 	void Update ()
     {
-        // Only the mouse path runs, driving detector 0; MobileInputSwipe is not called from
-        // Update.
-        MouseInputSwipe();
+        // Touches drive one detector each on the phone; elsewhere the mouse drives detector 0.
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+            MobileInputSwipe();
+        else
+            MouseInputSwipe();
 	}
 
     private void MobileInputSwipe()

@@ -79,6 +79,11 @@ public class MBScreenDeveloper : MBScreen
         {
             gameManager.PushState("NormalGameMode");
         }
+
+        if (GUI.Button(mode2Btn, "Order Mode"))
+        {
+            gameManager.PushState("OrderGameMode");
+        }
         
         if (GUI.Button(mode3Btn, "Roach Mode"))
         {

@@ -29,8 +29,11 @@ public class MBStatsManager : MonoBehaviour {
             instance = this;   
         }
         // Each instance adds its own manager and overwrites the static one, even if it is not the
-        // stored instance.
-        gameCenter = gameObject.AddComponent<MBGameCenterManager>();
+        // stored instance. On the phone it is the Game Center one.
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+            gameCenter = gameObject.AddComponent<MBGameCenterManagerIOS>();
+        else
+            gameCenter = gameObject.AddComponent<MBGameCenterManager>();
     
         // listen for cut events
         MBMessageSystem.Subscribe<MBMessageCut>(OnObjectCut);

@@ -46,7 +46,14 @@ public class PVUIManager : MonoBehaviour
 	
 	public void Update()
 	{
-		Update_Editor();
+		if(Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			Update_iOS();
+		}
+		else
+		{
+			Update_Editor();
+		}
 	}
 	
 	public PVUIElement GetTouchedUIElement(Vector3 screenPos)
