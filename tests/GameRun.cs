@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +43,13 @@ public class GameRun
 			ExitCode = p.ExitCode;
 		}
 		return this;
+	}
+
+	/// <summary>In-process tests keep their PlayerPrefs in a file of their own.</summary>
+	[ModuleInitializer]
+	internal static void UseOwnPrefs()
+	{
+		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "prefs-inprocess-" + Environment.ProcessId + ".txt"));
 	}
 
 	public string Prefs { get { return File.Exists(PrefsFile) ? File.ReadAllText(PrefsFile) : ""; } }
