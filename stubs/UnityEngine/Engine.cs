@@ -89,8 +89,8 @@ namespace UnityEngine
 
 		internal static void Broadcast(GameObject go, string name, object arg, SendMessageOptions options, bool hasArg)
 		{
-			foreach (Transform child in go.transform.children.ToArray()) Broadcast(child.gameObject, name, arg, SendMessageOptions.DontRequireReceiver, hasArg);
 			SendMessage(go, name, arg, SendMessageOptions.DontRequireReceiver, hasArg);
+			foreach (Transform child in go.transform.children.ToArray()) Broadcast(child.gameObject, name, arg, SendMessageOptions.DontRequireReceiver, hasArg);
 		}
 
 		internal static bool InScene(GameObject go) { return !go.isAsset && !go.destroyed && !go.holdWake && !building; }
@@ -208,8 +208,9 @@ namespace UnityEngine
 		{
 			while (pendingStart.Count > 0)
 			{
-				MonoBehaviour[] batch = pendingStart.ToArray();
+				List<MonoBehaviour> batch = new List<MonoBehaviour>(pendingStart);
 				pendingStart.Clear();
+				batch.Sort((a, b) => behaviours.IndexOf(a).CompareTo(behaviours.IndexOf(b)));
 				foreach (MonoBehaviour b in batch)
 				{
 					if (b.started || b.destroyed || !b.isEnabled || !b.go.activeSelf || !InScene(b.go)) continue;
