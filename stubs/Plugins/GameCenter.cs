@@ -181,7 +181,7 @@ public static class GameCenterBinding
 }
 
 // Receives the native side's messages by name and raises the matching event. Each callback takes a
-// string (ignored by the list-carrying ones) and has a parameterless overload for a bare SendMessage.
+// string, as the native side always sends one (ignored by the list-carrying ones).
 public class GameCenterManager : MonoBehaviour
 {
 	public static event Action playerAuthenticated;
@@ -200,57 +200,41 @@ public class GameCenterManager : MonoBehaviour
 	IEnumerator SendLater(string method, string arg)
 	{
 		yield return null;
-		switch (method)
-		{
-			case "PlayerAuthenticated": PlayerAuthenticated(arg); break;
-			case "PlayerFailedToAuthenticate": PlayerFailedToAuthenticate(arg); break;
-			case "PlayerLoggedOut": PlayerLoggedOut(arg); break;
-			case "AchievementsLoaded": AchievementsLoaded(arg); break;
-			case "AchievementMetadataLoaded": AchievementMetadataLoaded(arg); break;
-			case "ReportScoreFinished": ReportScoreFinished(arg); break;
-			case "ReportScoreFailed": ReportScoreFailed(arg); break;
-		}
+		SendMessage(method, arg ?? "");
 	}
 
-	public void PlayerAuthenticated() { PlayerAuthenticated(null); }
 	public void PlayerAuthenticated(string playerId)
 	{
 		GameCenterBinding.SignIn();
 		if (playerAuthenticated != null) playerAuthenticated();
 	}
 
-	public void PlayerFailedToAuthenticate() { PlayerFailedToAuthenticate(null); }
 	public void PlayerFailedToAuthenticate(string error)
 	{
 		if (playerFailedToAuthenticate != null) playerFailedToAuthenticate(error ?? "");
 	}
 
-	public void PlayerLoggedOut() { PlayerLoggedOut(null); }
 	public void PlayerLoggedOut(string unused)
 	{
 		GameCenterBinding.SignOut();
 		if (playerLoggedOut != null) playerLoggedOut();
 	}
 
-	public void AchievementsLoaded() { AchievementsLoaded(null); }
 	public void AchievementsLoaded(string unused)
 	{
 		if (achievementsLoaded != null) achievementsLoaded(GameCenterBinding.LoadedAchievements());
 	}
 
-	public void AchievementMetadataLoaded() { AchievementMetadataLoaded(null); }
 	public void AchievementMetadataLoaded(string unused)
 	{
 		if (achievementMetadataLoaded != null) achievementMetadataLoaded(GameCenterBinding.LoadedMetadata());
 	}
 
-	public void ReportScoreFinished() { ReportScoreFinished(null); }
 	public void ReportScoreFinished(string unused)
 	{
 		if (reportScoreFinished != null) reportScoreFinished();
 	}
 
-	public void ReportScoreFailed() { ReportScoreFailed(null); }
 	public void ReportScoreFailed(string error)
 	{
 		if (reportScoreFailed != null) reportScoreFailed(error ?? "");

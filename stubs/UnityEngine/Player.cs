@@ -83,8 +83,9 @@ namespace UnityEngine
 				case "send":
 					GameObject go = GameObject.Find(parts[0]);
 					if (go == null) { Console.WriteLine("no object " + parts[0]); break; }
-					string arg = parts.Length > 2 ? string.Join(" ", parts, 2, parts.Length - 2) : null;
-					Engine.SendMessage(go, parts[1], arg, SendMessageOptions.RequireReceiver, arg != null);
+					// the native side always sends a string, empty when there is none
+					string arg = parts.Length > 2 ? string.Join(" ", parts, 2, parts.Length - 2) : "";
+					Engine.SendMessage(go, parts[1], arg, SendMessageOptions.RequireReceiver, true);
 					break;
 				case "look":
 					Look();
