@@ -57,8 +57,6 @@ public class SpriteManager : MonoBehaviour
 		return new Vector2(width / (float)TextureWidth, height / (float)TextureHeight);
 	}
 
-	internal int IndexOf(Sprite sprite) { return sprites.IndexOf(sprite); }
-
 	internal void AnimStarted(Sprite sprite) { if (!playing.Contains(sprite)) playing.Add(sprite); }
 
 	internal void AnimStopped(Sprite sprite) { playing.Remove(sprite); }
@@ -86,9 +84,6 @@ public class Sprite
 	public float height { get; private set; }
 	public Vector2 lowerLeftUV { get; private set; }
 	public Vector2 uvDimensions { get; private set; }
-
-	// Place in the manager's draw order (0 = back), -1 once removed.
-	public int drawLayer { get { return manager != null ? manager.IndexOf(this) : -1; } }
 
 	// Setting it asks the manager to hide or show the sprite.
 	public bool hidden
