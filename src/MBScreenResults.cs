@@ -84,6 +84,9 @@ public class MBScreenResults : MBScreen {
     public override void StartState(){
         base.StartState();
         PVUIManager.Instance().PushOnPushDelegate(UIHandler);
+        foreach(PVUIElementSpriteButton button in buttonComponents){
+            button.Enabled = true;
+        }
         
         // A previous best of 0 counts as no score, so the best header is hidden.
         if (prevHighScore > 0){

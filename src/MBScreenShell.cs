@@ -123,6 +123,7 @@ public class MBScreenShell : MBScreen {
         footerSprite.Show(true);
         
         foreach(PVUIElementSpriteButton button in buttonComponents){
+            button.Enabled = true;
             button.Visible = true;   
             button.gameObject.transform.localScale = Vector3.one;
             iTween.ScaleFrom(button.gameObject, btnInHt);
