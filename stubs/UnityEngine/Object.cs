@@ -178,6 +178,7 @@ namespace UnityEngine
 		public Transform transform { get { return go.transform; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public new string name { get { return go.name; } set { go.name = value; } }
+		public override string ToString() { return go.name + " (" + GetType().FullName + ")"; }
 		public bool CompareTag(string t) { return go.tag == t; }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
