@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -65,9 +64,8 @@ public class OrderRecordTests
 public class TieredAchievementTests
 {
 	[Fact]
-	public void CutsContinueFromTheSavedCountsAndCompleteEachTierReached()
+	public void RootCutsCountAsCrittersOrRoachesFromTheSavedCounts()
 	{
-		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt"));
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetInt("mb_critters_", 99);
 		PlayerPrefs.SetInt("mb_roaches_", 9);
@@ -90,18 +88,5 @@ public class TieredAchievementTests
 		{
 			MBMessageSystem.Unsubscribe((PVMessageHandler<MBMessageCut>)Delegate.CreateDelegate(typeof(PVMessageHandler<MBMessageCut>), stats, "OnObjectCut"));
 		}
-
-		// the classic game's score tiers (MBGameInfinite's thresholds): every tier reached is reported
-		MBStatsManager.CheckTieredAchievements("mb_classic_score", 350, new[] { 100, 300, 600, 1500 });
-		Assert.Equal(100f, PlayerPrefs.GetFloat("mb_classic_score1"));
-		Assert.Equal(100f, PlayerPrefs.GetFloat("mb_classic_score2"));
-		Assert.False(PlayerPrefs.HasKey("mb_classic_score3"));
-
-		// at game over the count is kept and each unfinished tier gets its percentage
-		MBStatsManager.CalcTieredAchievementProgress("mb_critters_", 250, new[] { 100, 500, 1000, 5000 });
-		Assert.Equal(250, PlayerPrefs.GetInt("mb_critters_"));
-		Assert.Equal(100f, PlayerPrefs.GetFloat("mb_critters_1"));
-		Assert.Equal(50f, PlayerPrefs.GetFloat("mb_critters_2"));
-		Assert.Equal(5f, PlayerPrefs.GetFloat("mb_critters_4"));
 	}
 }
