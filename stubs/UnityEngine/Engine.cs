@@ -219,10 +219,11 @@ namespace UnityEngine
 			}
 		}
 
-		// Sends a per-frame message to every running behaviour, in creation order.
+		// Sends a per-frame message to every running behaviour, in creation order; one enabled during
+		// the pass gets it from the next frame on, as in the engine.
 		internal static void Each(string message)
 		{
-			foreach (MonoBehaviour b in behaviours.ToArray())
+			foreach (MonoBehaviour b in behaviours.FindAll(Runs))
 			{
 				if (Runs(b) && FindMethod(b.GetType(), message, 0) != null) Call(b, message);
 			}
