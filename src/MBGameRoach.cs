@@ -23,6 +23,7 @@ public class MBGameRoach: MBGameBase
         // No score delegate is set, only the end callback.
         SetMutatorDelegates(null, OnGameOver);
 
+        roachManager.enabled = true;
         roachManager._Start();
     }
 
