@@ -44,6 +44,7 @@ public class MBGameOrder1: MBGameBase
         base.StartState();
 
         numOrdersComplete = 0;
+        prevHighScore = PlayerPrefs.GetInt(highScoreName, -1);
 
         // Subscribed here and unsubscribed in StopState, so each start or stop pair leaves exactly
         // one handler registered.
