@@ -11,9 +11,7 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public int cullingMask = -1;
-		public float depth;
 
 		public static Camera main
 		{
@@ -87,17 +85,11 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static Touch[] touches { get { return touchList; } }
-		public static int touchCount { get { return touchList.Length; } }
-		public static Touch GetTouch(int index) { return touchList[index]; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
-		public static bool GetMouseButton(int button) { return button == 0 && held; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
 		// The project's one virtual button, Mouse0, is mouse button 0.
 		public static bool GetButtonDown(string buttonName) { return buttonName == "Mouse0" && down; }
 		public static bool GetButton(string buttonName) { return buttonName == "Mouse0" && held; }
 		public static bool GetButtonUp(string buttonName) { return buttonName == "Mouse0" && up; }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 	}
 
 	public class GUISkin : Object { }
@@ -125,10 +117,7 @@ namespace UnityEngine
 		public string text;
 		public TextAsset(string text) { this.text = text; }
 	}
-	public class AnimationClip : Object
-	{
-		public float length = 1f;
-	}
+	public class AnimationClip : Object { }
 
 	internal struct GuiControl
 	{
@@ -181,7 +170,6 @@ namespace UnityEngine
 	public class GUITexture : GUIElement
 	{
 		public Texture texture;
-		public Color color = Color.gray;
 	}
 
 	public class AudioClip : Object
@@ -190,18 +178,13 @@ namespace UnityEngine
 		public AudioClip(string name, float length) { this.name = name; this.length = length; }
 	}
 
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1f;
-	}
+	public class AudioListener : Behaviour { }
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public int priority = 128;
-		public float volume = 1f;
 		public bool loop;
-		public bool playOnAwake;
 		bool playing;
 		float startedAt, playedBefore;
 
@@ -237,14 +220,11 @@ namespace UnityEngine
 		public string name;
 		public AnimationClip clip;
 		public WrapMode wrapMode;
-		public float speed = 1f;
-		public float length { get { return clip != null ? clip.length : 0f; } }
 	}
 
 	public class Animation : Behaviour
 	{
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		public AnimationClip clip;
 		public string playing;
 
 		public AnimationState this[string name] { get { states.TryGetValue(name, out AnimationState s); return s; } }
@@ -258,8 +238,6 @@ namespace UnityEngine
 			playing = animation;
 			return true;
 		}
-		public bool isPlaying { get { return playing != null; } }
-		public void Stop() { playing = null; }
 	}
 
 	public class Mesh : Object

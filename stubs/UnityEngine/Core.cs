@@ -29,10 +29,8 @@ namespace UnityEngine
 		internal static int levelToLoad = -1;
 		public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
 		public static int loadedLevel { get; internal set; }
-		public static bool isPlaying { get { return true; } }
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL " + url); }
 		public static void LoadLevel(int index) { levelToLoad = index; }
-		public static void Quit() { }
 	}
 
 	public static class Debug
@@ -93,7 +91,6 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-		public static void SetString(string key, string value) { Set(key, value); }
 
 		public static int GetInt(string key, int defaultValue = 0)
 		{
@@ -109,11 +106,6 @@ namespace UnityEngine
 			return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
 		}
 
-		public static string GetString(string key, string defaultValue = "")
-		{
-			return Values.TryGetValue(key, out string s) ? s : defaultValue;
-		}
-
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
 		public static void DeleteAll()
@@ -126,8 +118,6 @@ namespace UnityEngine
 	public static class Resources
 	{
 		internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{

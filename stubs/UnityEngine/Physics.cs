@@ -12,8 +12,6 @@ namespace UnityEngine
 		public Collider collider;
 		public Vector3 point;
 		public float distance;
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public class Rigidbody : Component
@@ -23,12 +21,9 @@ namespace UnityEngine
 		public float mass = 1f;
 		public bool useGravity = true;
 		public bool isKinematic;
-		internal Vector3 force, impulse;
+		internal Vector3 force;
 		internal bool hasMove;
 		internal Vector3 moveTarget;
-
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
 		{
@@ -135,7 +130,6 @@ namespace UnityEngine
 			ignored[layer1, layer2] = ignore;
 			ignored[layer2, layer1] = ignore;
 		}
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored[layer1, layer2]; }
 
 		static List<Collider> ActiveColliders()
 		{
