@@ -94,16 +94,19 @@ public class ScreensTests
 	[Fact]
 	public void MuteTurnsTheMainCameraListenerOffAndOn()
 	{
-		GameObject cam = new GameObject("Main Camera");
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>();
-		AudioListener listener = cam.AddComponent<AudioListener>();
+		// the main camera of a level an earlier test built, else one made here
+		if (Camera.main == null)
+		{
+			GameObject made = new GameObject("Main Camera");
+			made.tag = "MainCamera";
+			made.AddComponent<Camera>();
+		}
+		AudioListener listener = Camera.main.GetComponent<AudioListener>() ?? Camera.main.gameObject.AddComponent<AudioListener>();
 		MBGameManager manager = new GameObject("GameManager").AddComponent<MBGameManager>();
 		manager.MuteAudio(true);
 		Assert.False(listener.enabled);
 		manager.MuteAudio(false);
 		Assert.True(listener.enabled);
-		Object.DestroyImmediate(cam);
 		Object.DestroyImmediate(manager.gameObject);
 	}
 }
