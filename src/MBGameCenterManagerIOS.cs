@@ -92,6 +92,7 @@ public class MBGameCenterManagerIOS : MBGameCenterManager {
 		if (playerIsAuthenticated) {
 			print("Resetting achievements");
 			GameCenterBinding.resetAchievements();
+			achievementProgress.Clear();
 		}
 	}
 

@@ -97,6 +97,8 @@ public class MBStatsManager : MonoBehaviour {
     public static void ResetStats(){
         // This wipes every PlayerPrefs key, not only these counters.
         PlayerPrefs.DeleteAll();
+        instance.numCrittersCut = 0;
+        instance.numRoachesCut = 0;
         gameCenter.ResetStats();
     }
     

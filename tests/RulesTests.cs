@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// In-process tests of the rules the jobs rest on: messages, pools, resource sets, timer text, tiered achievements.
+/// In-process tests of the rules the jobs rest on: messages, pools, resource sets, timer text, tiered achievements and their reset.
 /// </summary>
 public class RulesTests
 {
@@ -126,5 +126,29 @@ public class RulesTests
 
 		MBStatsManager.ResetStats();
 		Assert.False(gc.IsAchievementComplete("probe_1"));
+	}
+
+	[Fact]
+	public void ResetScoresOnThePhoneLetsAnAchievementBeEarnedAgain()
+	{
+		Application.platform = RuntimePlatform.IPhonePlayer;
+		GameObject stats = new GameObject("stats");
+		try
+		{
+			stats.AddComponent<MBStatsManager>();
+			// sign-in and the loaded achievements arrive on later frames
+			for (int i = 0; i < 3; i++) { Time.frameCount++; Engine.RunCoroutines(); }
+			MBGameCenterManager gc = MBStatsManager.GameCenter();
+			Assert.True(gc.IsOnline());
+			gc.ReportAchievementComplete("mb_combomaster");
+			Assert.True(gc.IsAchievementComplete("mb_combomaster"));
+			MBStatsManager.ResetStats();
+			Assert.False(gc.IsAchievementComplete("mb_combomaster"));
+		}
+		finally
+		{
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			Engine.DestroyNow(stats);
+		}
 	}
 }

@@ -9,7 +9,7 @@ public class StatsTests
 	const string ClassicGame = "wait 3;click New Game;wait 2;click Classic;wait 2.2;";
 
 	[Fact]
-	public void CutsAreCountedAcrossRunsAndResetScoresWipesThem()
+	public void CutsAreCountedAcrossRunsAndResetScoresStartsThemAfresh()
 	{
 		// a roach squished in roach mode and a critter cut in a classic game, saved at its game over
 		GameRun run = new GameRun().Run("wait 3;click Roach Mode;wait 1;click Roach(Clone);wait 0.5;click Pause;wait 1;click Main Menu;wait 2;"
@@ -25,8 +25,11 @@ public class StatsTests
 		Assert.Contains("mb_critters_1\t2\n", run.Prefs);
 		Assert.Contains("mb_roaches_\t1\n", run.Prefs);
 
-		run.Run("wait 3;click Reset Scores;wait 0.1", "ScreenDeveloper").Clean();
-		Assert.DoesNotContain("mb_", run.Prefs);
+		// the game after Reset Scores counts from zero
+		run.Run("wait 3;click Reset Scores;wait 0.1;click Classic Mode;wait 2.2;slice Pig01(Clone);wait 30", "ScreenDeveloper").Clean();
+		Assert.Contains("mb_critters_\t1\n", run.Prefs);
+		Assert.Contains("mb_critters_1\t1\n", run.Prefs);
+		Assert.Contains("mb_roaches_\t0\n", run.Prefs);
 	}
 
 	[Fact]
