@@ -48,10 +48,10 @@ public class MBMutatorCombo: MBMutator {
 
         ObjectPoolManager.CreatePooled(comboPopupPrefabs[arrInd], cc.Position, Quaternion.identity);
 
-        // One bit per combo tier. A value of 7 means tiers 0, 1 and 2 have all been seen during
-        // this run.
+        // One bit per combo tier. Once the bits of comboTarget are all set, tiers 0, 1 and 2 have
+        // all been seen during this run, whatever else was seen.
         comboTally |= (1 << (arrInd & 31));
-        if( comboTally == 7 )
+        if( (comboTally & comboTarget) == comboTarget )
         {
             MBStatsManager.GameCenter().ReportAchievementComplete("mb_combomaster");
         }

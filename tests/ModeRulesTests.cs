@@ -181,11 +181,12 @@ public class ModeRulesTests
 		combo.SetDelegates(points.Add, null);
 		MBMessageSystem.Instance.ProcessMessages();
 		combo._Start();
-		foreach (int size in new[] { 3, 4, 5, 6, 9 }) MBMessageSystem.Post(new MBMessageCutCombo(0, size, Vector3.zero));
+		// a big combo first: Combo Master still comes once tiers 3, 4 and 5 have been seen
+		foreach (int size in new[] { 6, 9, 3, 4, 5 }) MBMessageSystem.Post(new MBMessageCutCombo(0, size, Vector3.zero));
 		MBMessageSystem.Post(new MBMessageMakinBacon(10, Vector3.zero));
 		MBMessageSystem.Instance.ProcessMessages();
 		combo._Stop();
-		Assert.Equal(new[] { 3, 4, 5, 6, 9, 10 }, points);
+		Assert.Equal(new[] { 6, 9, 3, 4, 5, 10 }, points);
 		Assert.Equal(new[] { 1, 1, 1, 2 }, tiers.Select(name => Engine.objects.Count(o => o.name == name + "(Clone)")));
 		Assert.True(gameCenter.IsAchievementComplete("mb_combomaster"));
 	}
