@@ -13,6 +13,7 @@ public class MBGameInfiniteTutorial : MBGameInfinite {
 	const string tutorialCompleteString = "Good job!\nYou're hired!";
 
 	const string tutorialKey = "mb_classic_tutorial";
+	const string tutorialCountKey = "mb_classic_tutorial_count";
 	
 	// Game objects
 	public AudioClip yayAudio;
@@ -82,9 +83,9 @@ public class MBGameInfiniteTutorial : MBGameInfinite {
 		tutorial._Start();
 
 		// Increment counter for tutorial completion
-		int tutorialCount = PlayerPrefs.GetInt(tutorialKey, 0);
+		int tutorialCount = PlayerPrefs.GetInt(tutorialCountKey, 0);
 		// A count, not a flag: every completion adds one.
-		PlayerPrefs.SetInt(tutorialKey, ++tutorialCount);
+		PlayerPrefs.SetInt(tutorialCountKey, ++tutorialCount);
 		
 		// Report tutorial complete
 		MBStatsManager.GameCenter().ReportAchievementComplete(tutorialKey);

@@ -32,11 +32,12 @@ public class ModesTests
 	}
 
 	[Fact]
-	public void TutorialRestartsStrikesThenTeachesSlicingRoachesAndCats()
+	public void TutorialRestartsStrikesThenTeachesSlicingRoachesAndCatsEachTime()
 	{
-		GameRun run = GameRun.Play("wait 3;click Tutorial;wait 1;look;wait 2;look;wait 18"
+		string tutorial = "click Tutorial;wait 1;look;wait 2;look;wait 18"
 			+ Times("slice Pig01(Clone);slice Chicken(Clone);wait 0.1;slice Sausage01(Clone);slice Egg(Clone);wait 0.3;look", 30)
-			+ Times("look;click Roach(Clone);wait 0.3", 30) + Times("wait 0.5;look", 30)).Clean();
+			+ Times("look;click Roach(Clone);wait 0.3", 30) + Times("wait 0.5;look", 30);
+		GameRun run = GameRun.Play("wait 3;" + tutorial + ";wait 3;" + tutorial).Clean();
 		string o = run.Output;
 		Assert.Contains("text \"So, you want\\nto work here?\"", o);
 		Assert.Contains("text \"Let's see\\nwhat you can do.\"", o);
@@ -48,8 +49,12 @@ public class ModesTests
 		Assert.Contains("text \"All clean!\"", o);
 		Assert.Contains("text \"Don't cut the cats!\\nLet them drop.\"", o);
 		Assert.Contains("text \"Good job!\\nYou're hired!\"", o);
-		Assert.Contains("Title resume state", o);
-		Assert.Contains("mb_classic_tutorial\t", run.Prefs);
+		// the second tutorial shows its texts too, and both are counted
+		string second = o.Substring(o.IndexOf("Title resume state"));
+		Assert.Contains("text \"Let's see\\nwhat you can do.\"", second);
+		Assert.Contains("text \"Now slice the pieces!\"", second);
+		Assert.Contains("mb_classic_tutorial_count\t2\n", run.Prefs);
+		Assert.Contains("mb_classic_tutorial\t100\n", run.Prefs);
 	}
 
 	[Fact]

@@ -1,7 +1,8 @@
 // Stand-in for the iTween tweening plug-in. Written from the game's own calls (MoveBy, MoveTo,
 // MoveFrom, ScaleTo, ScaleFrom, PunchRotation, Stop); it does the tweening itself. Each tween is
 // an iTween component on the tweened GameObject, advanced in its own Update, so it runs only while
-// that object is active, and removes itself with Destroy(this) when it ends or is stopped.
+// that object is active, and removes itself with Destroy(this) when it ends or is stopped. One
+// tween of a type (move, scale, punch) runs on an object: one that starts ends the one running.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -110,9 +111,20 @@ public class iTween : MonoBehaviour
         return basis;
     }
 
-    // Takes the start values; called when the delay ends.
+    static int TypeOf(Kind kind)
+    {
+        return kind <= Kind.MoveFrom ? 0 : kind <= Kind.ScaleFrom ? 1 : 2;
+    }
+
+    // Takes the start values and ends the running tween of the same type; called when the delay ends.
     void Begin()
     {
+        foreach (iTween other in gameObject.GetComponents<iTween>())
+        {
+            if (other == this || !other.started || other.finished || TypeOf(other.kind) != TypeOf(kind)) continue;
+            other.finished = true;
+            Destroy(other);
+        }
         started = true;
         Transform t = transform;
         switch (kind)
