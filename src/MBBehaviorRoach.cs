@@ -70,9 +70,7 @@ public class MBBehaviorRoach : MBBehaviorBase
 			// idle
 			animation.Play( "idle" );
 			
-			// Only null is checked here; an empty array reaches PlayRandomClip and its audio
-			// source is never pooled.
-			if( onscreenClips != null )
+			if( onscreenClips != null && onscreenClips.Length > 0 )
 			{
 				PlayRandomClip( onscreenClips );			
 			}

@@ -114,7 +114,7 @@ public class MBGameBase : MBGameState
 		// start any mutators flagged to start ASAP
 		foreach( MBMutator mutator in mutatorComponentList )
 		{
-			if( mutator.startImmediately )
+			if( mutator != null && mutator.startImmediately )
 			{
 				mutator._Start();
 			}
@@ -147,7 +147,10 @@ public class MBGameBase : MBGameState
 		
 		foreach( MBMutator mutator in mutatorComponentList )
 		{
-			mutator._Stop();
+			if( mutator != null )
+			{
+				mutator._Stop();
+			}
 		}
 	
 		// A forced collection when the state ends, rather than during play.
@@ -409,7 +412,10 @@ public class MBGameBase : MBGameState
 	{
 		foreach( MBMutator mutator in mutatorComponentList )
 		{
-			mutator.SetDelegates( scoreDelegate, endDelegate );
+			if( mutator != null )
+			{
+				mutator.SetDelegates( scoreDelegate, endDelegate );
+			}
 		}
 	}
 	
@@ -417,7 +423,7 @@ public class MBGameBase : MBGameState
 	{
 		foreach( MBMutator mutator in mutatorComponentList )
 		{
-			if( mutator.name == inName )
+			if( mutator != null && mutator.name == inName )
 			{
 				return mutator;
 			}

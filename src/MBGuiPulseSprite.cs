@@ -34,6 +34,7 @@ public class MBGuiPulseSprite: MBGuiSprite
         }
 
         StopAllCoroutines();
+        isUpdating = false;
 
         objTransform.localScale = Vector3.one;
     }

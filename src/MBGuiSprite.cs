@@ -25,8 +25,8 @@ public class MBGuiSprite: MonoBehaviour
     {
         spriteManager = (PVMappedSpriteManager)MBGameManager.GetSpriteManager(spriteManagerId);
 
-        // stateRects stays null when there are no stateSprites, and SetStateSprite would then fail
-        // on stateRects.Length.
+        // stateRects stays null when there are no stateSprites, and SetStateSprite then ignores
+        // every state.
         if(stateSprites.Length > 0 ) 
         {
             stateRects = new SpriteRect[stateSprites.Length];
@@ -70,7 +70,7 @@ public class MBGuiSprite: MonoBehaviour
     public void SetStateSprite(int state)
     {
         // Out-of-range states are ignored.
-        if( state < 0 || state >= stateRects.Length ) { return; }
+        if( stateRects == null || state < 0 || state >= stateRects.Length ) { return; }
 
         SpriteRect rect = (SpriteRect)stateRects[state];
 

@@ -48,9 +48,9 @@ public class MBGuiSpriteSlice: MBGuiSprite
 
     public void DoSlice(float inSpeedSq, bool isRoot)
     {
-        // Divides by maxSpeedSq, not by the range. Lerp clamps the result, so speeds of 0.25 or
-        // less give finalScaleMin.
-        float normSlope = (inSpeedSq - minSpeedSq) / maxSpeedSq;
+        // Divides by the range, so 0.9 gives finalScaleMax. Lerp clamps the result, so speeds of
+        // 0.25 or less give finalScaleMin.
+        float normSlope = (inSpeedSq - minSpeedSq) / (maxSpeedSq - minSpeedSq);
 
         float upScale = Mathf.Lerp(finalScaleMin, finalScaleMax, normSlope);
 

@@ -172,11 +172,12 @@ public class MBMutatorDrop: MBMutator {
     IEnumerator DoRecoverStrikes(int numStrikes)
     {
         // The clamp keeps the result within 0 to 3. Recovery clears icons in the reverse order
-        // they were struck, one every half second.
+        // they were struck, one every half second; it counts the icons to clear, so a strike
+        // registered meanwhile stays.
         int newStrikes = curStrikes - numStrikes;
         newStrikes = Mathf.Clamp(newStrikes, 0, 3);
 
-        while( curStrikes > newStrikes )
+        for( int numLeft = curStrikes - newStrikes; numLeft > 0 && curStrikes > 0; --numLeft )
         {
             audio.PlayOneShot(recoverySound);
 

@@ -4,8 +4,8 @@ using UnityEngine;
 public class MBMutatorTutorialRoach : MBMutatorTutorial
 {
     /// <summary>
-    /// Indexed by completionCount, so after the third bug the index reaches the last entry; a
-    /// fourth bug cut would index past the array.
+    /// Indexed by completionCount, so after the third bug the index reaches the last entry, which
+    /// stays for any further bug cut.
     /// </summary>
     private string[] tutorialStrings = new string[] { "Squish the bugs!", "Don't let 'em\nget away!", "One more!", "All clean!" };
 
@@ -33,7 +33,7 @@ public class MBMutatorTutorialRoach : MBMutatorTutorial
         if (m != null && m.Obj.layer == 9)
         {
             completionCount++;
-            tutorialGuiText.text = tutorialStrings[completionCount];
+            tutorialGuiText.text = tutorialStrings[Mathf.Min(completionCount, tutorialStrings.Length - 1)];
         }
     }
 }

@@ -121,15 +121,18 @@ public class PVSpawnManager : MonoBehaviour
 	
 	public void Clear()
 	{
-		queue.Clear();
+		while(queue.Count > 0)
+		{
+			freeList.Enqueue(queue.Dequeue());
+		}
 		StopAllCoroutines();
 	}
 	
 	public void QueueSpawn(GameObject inPrefab, Vector3 inPos, Quaternion inRot, Vector3 inV, Vector3 inW)
 	{	
-		// The free list holds 16 records, so a 17th queued spawn before Update drains any will
-		// make Dequeue throw.
-		SpawnData sdata = freeList.Dequeue();
+		// The free list starts with 16 records; a 17th queued spawn before Update drains any gets a
+		// new one, which Update then adds to the free list.
+		SpawnData sdata = freeList.Count > 0 ? freeList.Dequeue() : new SpawnData(null);
 		sdata.Init(inPrefab, inPos, inRot, inV, inW);
 		queue.Enqueue(sdata);
 	}

@@ -159,7 +159,7 @@ public class PVSpriteText : PVUIElement
 		}
 		
 		// finally, hide any remaining characters
-		for(; i < curText.Length; ++i)
+		for(; i < charSprites.Count; ++i)
 		{
 			charSprites[i].hidden = true;
 		}

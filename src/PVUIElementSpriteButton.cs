@@ -74,7 +74,7 @@ public class PVUIElementSpriteButton : PVUIElement
 	protected void SetStateSprite(int state)
 	{
 		// States without a configured sprite name leave the current sprite unchanged.
-		if(state < 0 || state >= stateRects.Length)
+		if(stateRects == null || state < 0 || state >= stateRects.Length)
 		{
 			// no corresponding sprite, remain unchanged...
 			return;

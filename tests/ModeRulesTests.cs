@@ -19,6 +19,7 @@ public class ModeRulesTests
 		public bool Bonus { get { return isBonusWave; } }
 		public void Cut(GameObject obj, bool root) { OnObjectCut(new MBMessageCut(obj, root)); }
 		public void SetRoaches(MBRoachManagerStrike roaches) { roachMutator = roaches; }
+		public MBMutator Find(string name) { return FindMutator(name); }
 		protected override void ProcessUnknownCommand(char c)
 		{
 			if (c != '!' && c != '*') unknown.Add(c);
@@ -69,7 +70,7 @@ public class ModeRulesTests
 	}
 
 	// A game mode wired as the start wires one: launchers 1 and 2 at x -5 and 5.
-	static T Mode<T>() where T : MBGameBase
+	static T Mode<T>(params GameObject[] mutators) where T : MBGameBase
 	{
 		if (GameObject.FindGameObjectWithTag("GameManager") == null) Obj("GameManager").tag = "GameManager";
 		GameObject go = Obj(typeof(T).Name);
@@ -80,6 +81,7 @@ public class ModeRulesTests
 		mode.dbgLauncher = launchers;
 		mode.ammoList = new[] { Prefab("Ammo", typeof(Rigidbody)) };
 		mode.whammyObject = Prefab("Whammy", typeof(Rigidbody));
+		mode.mutatorList = mutators;
 		mode.resultsScreenObj = mode.pauseBtnObj = go;
 		if (mode is MBGameInfinite infinite) infinite.scoreBoardObj = infinite.bestScoreObj = go;
 		go.active = true;
@@ -191,15 +193,20 @@ public class ModeRulesTests
 		Assert.True(gameCenter.IsAchievementComplete("mb_combomaster"));
 	}
 
-	[Fact]
-	public void ClassicGameRecoversAStrikeEachHundredPoints()
+	// The game's own level, as the start builds it.
+	static MBGameManager Level()
 	{
-		// the game's own level, as the start builds it
 		foreach (GameObject go in Engine.objects.ToArray()) if (go.transform.parent == null) Engine.DestroyNow(go);
 		MethodInfo build = typeof(GameStart).GetMethod("BuildGame", BindingFlags.NonPublic | BindingFlags.Static);
 		Engine.BuildLevel((Action)Delegate.CreateDelegate(typeof(Action), build), 1);
 		Engine.RunStarts();
-		MBGameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<MBGameManager>();
+		return GameObject.FindGameObjectWithTag("GameManager").GetComponent<MBGameManager>();
+	}
+
+	[Fact]
+	public void ClassicGameRecoversAStrikeEachHundredPointsAndItsStrikesPulseInTheNextGame()
+	{
+		MBGameManager gameManager = Level();
 		gameManager.PushState("NormalGameMode");
 		MBMutatorDrop drop = GameObject.Find("MutatorDrop").GetComponent<MBMutatorDrop>();
 		PVMessage strike = new MBMessageWhammy(Obj("Cat"));
@@ -208,7 +215,67 @@ public class ModeRulesTests
 		// score 100, 197, 200, then 350: one strike back at each hundred passed
 		Assert.Equal(new[] { 1, 0, 1, 1, 0, 1, 2, 1 },
 			new[] { strike, points(100), strike, points(97), points(3), strike, strike, points(150) }.Select(strikesAfter));
+		// the game ends while the strike icon pulses; the next game's first strike pulses it again
 		gameManager.PopState("ScreenTitle");
+		gameManager.PushState("NormalGameMode");
+		strikesAfter(strike);
+		RunUntil(Time.time + 0.06f);
+		Assert.True(GameObject.Find("Strike2").transform.localScale.x > 1f);
+		gameManager.PopState("ScreenTitle");
+
+		// a sprite or a button with no state sprites keeps its one look
+		GameObject plain = Obj("Plain");
+		plain.active = false;
+		MBGuiSprite sprite = plain.AddComponent<MBGuiSprite>();
+		sprite.sizeW = sprite.sizeH = 0.1f;
+		plain.active = true;
+		sprite.SetStateSprite(1);
+		plain.AddComponent<PVUIElementSpriteButton>().Display();
+	}
+
+	[Fact]
+	public void ARoachWithNoOnScreenClipsTakesNoAudioSource()
+	{
+		Level();
+		Func<int> freeSources = () => Engine.objects.Count(o => o.active && o.transform.parent == null && o.GetComponent<MBAudioSource>() != null);
+		int before = freeSources();
+		GameObject roach = ObjectPoolManager.CreatePooled((GameObject)Resources.Load("Prefabs/Roach", typeof(GameObject)), Vector3.zero, Quaternion.identity);
+		roach.GetComponent<MBBehaviorRoach>().onscreenClips = new AudioClip[0];
+		// past the pop up, into the idle
+		RunUntil(Time.time + 1.2f);
+		roach.active = false;
+		Assert.Equal(before, freeSources());
+	}
+
+	[Fact]
+	public void AModeFindsItsMutatorsPastASlotWithNone()
+	{
+		GameObject timer = Obj("Timer");
+		MBMutator mutator = timer.AddComponent<MBMutator>();
+		Assert.Same(mutator, Mode<Waves>(Obj("NotAMutator"), timer).Find("Timer"));
+	}
+
+	[Fact]
+	public void RoachTutorialEndsAllCleanHoweverManyBugsAreCut()
+	{
+		GameObject tutorialObj = Obj("MutatorTutorialRoach");
+		tutorialObj.active = false;
+		MBMutatorTutorialRoach tutorial = tutorialObj.AddComponent<MBMutatorTutorialRoach>();
+		tutorial.tutorialChar = Obj("Chef", 1f);
+		tutorial.tutorialGuiTextObj = Obj("ChefText");
+		GUIText text = tutorial.tutorialGuiTextObj.AddComponent<GUIText>();
+		tutorialObj.active = true;
+		tutorial._Start();
+		GameObject bug = Obj("Bug");
+		bug.layer = 9;
+		try
+		{
+			for (int i = 0; i < 4; i++) MBMessageSystem.Post(new MBMessageCut(bug, true));
+			MBMessageSystem.Instance.ProcessMessages();
+		}
+		finally { tutorial._Stop(); }
+		Assert.Equal("All clean!", text.text);
+		Assert.False(tutorial.Incomplete);
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -76,6 +77,20 @@ public class RulesTests
 		ObjectPoolManager.DestroyPending();
 		Engine.DestroyPending();
 		Assert.True(stray == null);
+	}
+
+	[Fact]
+	public void SpawnsQueuedPastTheStoreOrAfterAClearAreAllMade()
+	{
+		if (PVSpawnManager.Instance() == null) new GameObject("spawns").AddComponent<PVSpawnManager>();
+		PVSpawnManager spawns = PVSpawnManager.Instance();
+		GameObject piece = new GameObject("SpawnProbe");
+		piece.AddComponent<Rigidbody>();
+		for (int i = 0; i < 10; i++) spawns.QueueSpawn(piece, Vector3.zero, Quaternion.identity, Vector3.zero, Vector3.zero);
+		spawns.Clear();
+		for (int i = 0; i < 17; i++) spawns.QueueSpawn(piece, Vector3.zero, Quaternion.identity, Vector3.zero, Vector3.zero);
+		for (int i = 0; i < 10; i++) Engine.Call(spawns, "Update");
+		Assert.Equal(17, Engine.objects.Count(o => o.name == "SpawnProbe(Clone)" && o.active));
 	}
 
 	[Fact]
