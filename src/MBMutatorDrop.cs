@@ -175,7 +175,7 @@ public class MBMutatorDrop: MBMutator {
         // they were struck, one every half second; it counts the icons to clear, so a strike
         // registered meanwhile stays.
         int newStrikes = curStrikes - numStrikes;
-        newStrikes = Mathf.Clamp(newStrikes, 0, 3);
+        newStrikes = Mathf.Clamp(newStrikes, 0, maxStrikes);
 
         for( int numLeft = curStrikes - newStrikes; numLeft > 0 && curStrikes > 0; --numLeft )
         {

@@ -28,9 +28,9 @@ public class MBMutatorTutorialRoach : MBMutatorTutorial
     protected virtual void OnObjectCut(PVMessage msg)
     {
         MBMessageCut m = msg as MBMessageCut;
-        // Layer 9 is the layer the roach managers also treat as bugs, so only bug cuts advance
-        // this step.
-        if (m != null && m.Obj.layer == 9)
+        // The roach layer is the one the roach managers also treat as bugs, so only bug cuts
+        // advance this step.
+        if (m != null && m.Obj.layer == MBGameManager.roachLayer)
         {
             completionCount++;
             tutorialGuiText.text = tutorialStrings[Mathf.Min(completionCount, tutorialStrings.Length - 1)];

@@ -115,8 +115,8 @@ public class MBRoachManager : MBMutator
     protected virtual void OnCut(PVMessage msg)
     {
         MBMessageCut m = msg as MBMessageCut;
-        // Layer 9 marks roaches; cuts on other layers leave hits and alive unchanged.
-        if (m != null && m.Obj.layer == 9)
+        // Cuts on layers other than the roach layer leave hits and alive unchanged.
+        if (m != null && m.Obj.layer == MBGameManager.roachLayer)
         {
             GameObject launcher;
             // A roach missing from the map still counts as a hit, so hits can exceed the spawned

@@ -26,12 +26,12 @@ public class MBScreenPause : MBScreen {
         // The tweens ignore timescale because StartState sets Time.timeScale to 0; without this
         // the board would never move.
         inHt.Add("y", 1.5f);
-        inHt.Add("time", 1.0f);
+        inHt.Add("time", inTime);
         inHt.Add("easetype", iTween.EaseType.easeOutExpo);
         inHt.Add("ignoretimescale", true);
         
         outHt.Add("y", 1.5f);
-        outHt.Add("time", 0.5f);
+        outHt.Add("time", outTime);
         outHt.Add("easetype", iTween.EaseType.easeInExpo);
         outHt.Add("ignoretimescale", true);
         outHt.Add("oncomplete", "TransitionOut");

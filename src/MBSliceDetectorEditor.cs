@@ -10,7 +10,7 @@ public class MBSliceDetectorEditor : MBSliceDetector
     }
 
     /// <summary>
-    /// The press that starts a drag raycasts against layer 9 only, up to 30 units, and cuts the hit
+    /// The press that starts a drag raycasts against the roach layer only, up to 30 units, and cuts the hit
     /// object right away.
     /// </summary>
     public override void DetectSlice()
@@ -23,12 +23,12 @@ public class MBSliceDetectorEditor : MBSliceDetector
 
             Ray ray = Camera.main.ScreenPointToRay(lastPos); 
             RaycastHit hit;
-            int mask = 1 << 9;
+            int mask = 1 << MBGameManager.roachLayer;
             if(Physics.Raycast(ray, out hit, 30, mask))
             {
                 GameObject target = hit.collider.gameObject;
                 MBCutable obj = target.GetComponent<MBCutable>();
-                // Every collider on layer 9 needs an MBCutable component.
+                // Every collider on the roach layer needs an MBCutable component.
                 obj.OnCut();
             }
         }

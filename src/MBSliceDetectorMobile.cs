@@ -58,13 +58,13 @@ public class MBSliceDetectorMobile : MBSliceDetector
         {
             Ray ray = Camera.main.ScreenPointToRay(touchPos);
             RaycastHit hit;
-            // Layers 8, 9 and 10 are tested, but only layer 9 is cut on Began.
-            int mask = (1 << 8 | 1 << 9 | 1 << 10);
+            // Critters, roaches and meat are tested, but only a roach is cut on Began.
+            int mask = (1 << MBGameManager.critterLayer | 1 << MBGameManager.roachLayer | 1 << MBGameManager.meatLayer);
             if(Physics.Raycast(ray, out hit, 30, mask))
             {
                 startHitObj = hit.collider.gameObject;
                 Debug.Log(string.Format("first hit: {0} {1} 0x{2:x}", startHitObj.name, startHitObj.layer, 1 << startHitObj.layer & mask));
-                if (startHitObj.layer == 9)
+                if (startHitObj.layer == MBGameManager.roachLayer)
                 {
                     MBCutable obj = startHitObj.GetComponent<MBCutable>();
                     Debug.Log("hit a roach "+obj);

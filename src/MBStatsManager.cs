@@ -49,8 +49,8 @@ public class MBStatsManager : MonoBehaviour {
         MBMessageCut m = (MBMessageCut)msg;
         if (m != null && m.IsRoot)
         {
-            // Layer 8 counts as a critter; every other root cut counts as a roach.
-            if (m.Obj.layer == 8){
+            // The critter layer counts as a critter; every other root cut counts as a roach.
+            if (m.Obj.layer == MBGameManager.critterLayer){
                 numCrittersCut++;
                 CheckTieredAchievements(critterCounterKey, numCrittersCut, critterCountTresholds);
             }else{
