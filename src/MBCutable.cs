@@ -75,8 +75,8 @@ public class MBCutable : MonoBehaviour
 		Vector3 velocity = localRigidbody.velocity;
 		Vector3 angularVelocity = localRigidbody.angularVelocity;
 		
-		Vector3 position = (Vector3) transform.position;
-		Quaternion rotation = (Quaternion) transform.rotation;
+		Vector3 position = transform.position;
+		Quaternion rotation = transform.rotation;
 		
 		// if a spawn to a new set of models
 		foreach( MBSpawnData newData in spawnList )
@@ -104,7 +104,7 @@ public class MBCutable : MonoBehaviour
 		// spawn a particle effect to help sell it
 		if( deathEffect != null )
 		{			
-			deathEffectInstance = ObjectPoolManager.CreatePooled( deathEffect, position, Quaternion.identity ) as GameObject;
+			deathEffectInstance = ObjectPoolManager.CreatePooled( deathEffect, position, Quaternion.identity );
 			Profiler.EndProfile( "OnCut" );
 			return true;
 		}

@@ -195,8 +195,7 @@ public class MBGameBase : MBGameState
 	
 	protected virtual void OnObjectCut( PVMessage msg )
 	{
-		MBMessageCut cutMsg;					
-		cutMsg = msg as MBMessageCut;
+		MBMessageCut cutMsg = msg as MBMessageCut;
 		if( cutMsg != null )
 		{
 			if( cutMsg.IsRoot )
@@ -212,8 +211,7 @@ public class MBGameBase : MBGameState
 	
 	protected virtual void OnObjectDropped( PVMessage msg )
 	{
-		MBMessageObjectDropped dropMsg;					
-		dropMsg = msg as MBMessageObjectDropped;
+		MBMessageObjectDropped dropMsg = msg as MBMessageObjectDropped;
 		if( dropMsg != null )
 		{
 			if (dropMsg.IsRoot || dropMsg.IsWhammy)

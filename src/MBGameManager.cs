@@ -90,14 +90,12 @@ public class MBGameManager : MonoBehaviour {
 	
 	private void Start() {
 		// Pre-allocate objects
-		ObjectPoolPrealloc temp;
-		int preallocLength = prealloc.Length;
-		for (int i = 0; i < preallocLength; ++i) {
-			temp = prealloc[i];
-			GameObject g = (GameObject)Resources.Load(temp.path, typeof(GameObject));
+		for (int i = 0; i < prealloc.Length; ++i) {
+			ObjectPoolPrealloc entry = prealloc[i];
+			GameObject g = (GameObject)Resources.Load(entry.path, typeof(GameObject));
 			// Each path must load a GameObject from Resources; a missing prefab passes null to the
 			// pool.
-			ObjectPoolManager.PreallocPool(g, temp.count);
+			ObjectPoolManager.PreallocPool(g, entry.count);
 		}
 		
 		// build state stack from scene (on a simple stack)

@@ -62,7 +62,7 @@ public class MBGameState: MonoBehaviour
     {
         this.enabled = true;
 
-        if (audio != null && audio != null)
+        if (audio != null)
         {
             audio.Play();
         }

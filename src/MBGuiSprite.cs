@@ -72,7 +72,7 @@ public class MBGuiSprite: MonoBehaviour
         // Out-of-range states are ignored.
         if( stateRects == null || state < 0 || state >= stateRects.Length ) { return; }
 
-        SpriteRect rect = (SpriteRect)stateRects[state];
+        SpriteRect rect = stateRects[state];
 
         // Rects are looked up lazily and cached for each state.
         if( rect == null )

@@ -28,7 +28,7 @@ public class MBLauncher : MonoBehaviour
         fireSlots = new Vector3[numFireSlots];
         for( int i = 0; i < numFireSlots; ++i )
         {
-            fireSlots[i] = ((float)i)*slotSpacing*Vector3.forward + transform.position;
+            fireSlots[i] = i*slotSpacing*Vector3.forward + transform.position;
         }
     }
 
@@ -45,7 +45,7 @@ public class MBLauncher : MonoBehaviour
         Quaternion rotation = Quaternion.Euler(0f, 180f + zang, 0f);
 
 		Profiler.StartProfile("Launcher 15");
-        GameObject amo = ObjectPoolManager.CreatePooled(ammo, fireSlots[fs], rotation) as GameObject;
+        GameObject amo = ObjectPoolManager.CreatePooled(ammo, fireSlots[fs], rotation);
 		Profiler.EndProfile("Launcher 15");
 
         float yvel = Random.Range(muzzleVelocityMin, muzzleVelocityMax);

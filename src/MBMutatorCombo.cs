@@ -50,7 +50,7 @@ public class MBMutatorCombo: MBMutator {
 
         // One bit per combo tier. Once the bits of comboTarget are all set, tiers 0, 1 and 2 have
         // all been seen during this run, whatever else was seen.
-        comboTally |= (1 << (arrInd & 31));
+        comboTally |= (1 << arrInd);
         if( (comboTally & comboTarget) == comboTarget )
         {
             MBStatsManager.GameCenter().ReportAchievementComplete("mb_combomaster");

@@ -24,8 +24,6 @@ public class MBMutatorDrop: MBMutator {
 
     void Awake()
     {
-        float sizeH;
-        
         // Always sized to maxStrikes. strikeObjs must supply at least that many, because _Start
         // touches all three.
         strikes = new MBGuiPulseSprite[maxStrikes];
@@ -35,9 +33,9 @@ public class MBMutatorDrop: MBMutator {
 
         for( int i = 0; i < strikeObjs.Length; ++i )
         {
-            strikes[i] = (MBGuiPulseSprite)strikeObjs[i].GetComponent<MBGuiPulseSprite>();
+            strikes[i] = strikeObjs[i].GetComponent<MBGuiPulseSprite>();
             float sizeX = strikes[i].sizeW;
-            sizeH = strikes[i].sizeH;
+            float sizeH = strikes[i].sizeH;
             // The strike icons are laid out right to left from the transform position and overlap
             // by 20% of their width.
             startPos.x -= 0.5f * sizeX;

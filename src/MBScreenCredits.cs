@@ -48,14 +48,12 @@ public class MBScreenCredits : MBScreenShell
         GameObject prefab = Resources.Load(textName, typeof(GameObject)) as GameObject;
         creditsLines = creditsTxt.text.Split('\n');
 
-        Transform form = this.transform;
-
         creditsGuiLines = new Queue<GUIText>(numLines);
         // A fixed pool of 14 GUIText lines is recycled rather than one object per credit line.
         for (curLine = 0; curLine < numLines; curLine++)
         {
             GameObject txtObj = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
-            txtObj.transform.parent = form;
+            txtObj.transform.parent = transform;
             lastGuiLine = txtObj.guiText;
             creditsGuiLines.Enqueue(lastGuiLine);
             lastGuiLine.enabled = false;

@@ -80,8 +80,7 @@ public class PVSpawnManager : MonoBehaviour
 	
 	void Update()
 	{
-		int numSpawns = queue.Count;
-		if(numSpawns > 0)
+		if(queue.Count > 0)
 		{	
 			// Real time is used because Time.time does not advance within a frame.
 			float stopTime = Time.realtimeSinceStartup + maxTimeSlice;

@@ -105,7 +105,7 @@ public class PVTimer : MonoBehaviour
 	public string FormatString(float value)
 	{
 		// 125.7 seconds gives 2 minutes and 5 seconds, shown as "2:05".
-		int mins = Mathf.FloorToInt(value * 1 / 60.0f);
+		int mins = Mathf.FloorToInt(value / 60.0f);
 		int secs = Mathf.FloorToInt(value - (mins*60));
 		return string.Format("{0}:{1:00}", mins, secs);
 	}
