@@ -239,10 +239,10 @@ public class MBGameBase : MBGameState
 	{
 		foreach( GameObject launcherObj in dbgLauncher )
 		{
-			MBLauncher launcherData = launcherObj.GetComponent<MBLauncher>();
+			MBLauncher launcher = launcherObj.GetComponent<MBLauncher>();
 			
-			launcherData.muzzleVelocityMin = minV;
-			launcherData.muzzleVelocityMax = maxV;
+			launcher.muzzleVelocityMin = minV;
+			launcher.muzzleVelocityMax = maxV;
 		}
 	}
 	

@@ -205,7 +205,7 @@ public class MBGameInfinite : MBGameBase {
 		
 		// grouping achievements with 4 criteria: combo, defeat, index, and score
 		achievementThresholds = new int[4]{
-			strikeRecoveryInterval,			// combo
+			100,		// combo
 			300,		// defeat
 			600,		// index
 			1500		// score

@@ -113,11 +113,11 @@ public class MBGameOrder1: MBGameBase
 	
     protected void OnDropped(PVMessage msg)
     {
-        MBMessageObjectDropped ood = msg as MBMessageObjectDropped;
-        if( ood == null ) { return; }
+        MBMessageObjectDropped dropMsg = msg as MBMessageObjectDropped;
+        if( dropMsg == null ) { return; }
 
         // Root and whammy drops never count toward an order.
-        if( ood.IsRoot || ood.IsWhammy )
+        if( dropMsg.IsRoot || dropMsg.IsWhammy )
         {
             return;
         }

@@ -45,14 +45,14 @@ public class MBLauncher : MonoBehaviour
         Quaternion rotation = Quaternion.Euler(0f, 180f + zang, 0f);
 
 		Profiler.StartProfile("Launcher 15");
-        GameObject amo = ObjectPoolManager.CreatePooled(ammo, fireSlots[fs], rotation);
+        GameObject launched = ObjectPoolManager.CreatePooled(ammo, fireSlots[fs], rotation);
 		Profiler.EndProfile("Launcher 15");
 
         float yvel = Random.Range(muzzleVelocityMin, muzzleVelocityMax);
         float xvel = yvel * Random.Range(xOffsetMin, xOffsetMax);
         Vector3 v = new Vector3(xvel, yvel, 0f);
 
-        Rigidbody body = amo.rigidbody;
+        Rigidbody body = launched.rigidbody;
         body.velocity = v;
         // The spin magnitude is between 0.25 and 3 rad/s, about a random axis.
         Vector3 r = Random.Range(0.25f, 3.0f) * Random.onUnitSphere;
@@ -60,7 +60,7 @@ public class MBLauncher : MonoBehaviour
 
 		Profiler.EndProfile("Launcher");
 
-        return amo;
+        return launched;
     }
 
 

@@ -104,18 +104,18 @@ public class MBMutatorDrop: MBMutator {
 
     protected void OnObjectDropped(PVMessage msg)
     {
-        MBMessageObjectDropped ood = msg as MBMessageObjectDropped;
+        MBMessageObjectDropped dropMsg = msg as MBMessageObjectDropped;
         // Only root items count as strikes.
-        if( ood.IsRoot )
+        if( dropMsg.IsRoot )
         {
-            RegisterStrike(ood.Obj, dropArrow);
+            RegisterStrike(dropMsg.Obj, dropArrow);
         }
     }
     
     protected void OnWhammy(PVMessage msg)
     {
-        MBMessageWhammy ood = msg as MBMessageWhammy;
-        RegisterStrike(ood.Obj, whammyMarker);
+        MBMessageWhammy whammyMsg = msg as MBMessageWhammy;
+        RegisterStrike(whammyMsg.Obj, whammyMarker);
     }
 
     protected void RegisterStrike(GameObject obj, GameObject indicatorPrefab)

@@ -168,8 +168,8 @@ public class MBRoachManager : MBMutator
         GameObject splatterObj = ObjectPoolManager.CreatePooled(prefab, pos, Quaternion.identity);
         GameObject audioObj = ObjectPoolManager.CreatePooled(MBGameManager.Instance().audioSourcePrefab, transform.position, transform.rotation);
 
-        MBAudioSource a = audioObj.GetComponent<MBAudioSource>();
-        a.Play(splatterObj.transform, splatterClips, 100, null);
+        MBAudioSource audioSource = audioObj.GetComponent<MBAudioSource>();
+        audioSource.Play(splatterObj.transform, splatterClips, 100, null);
     }
 
     public void SetIdleTime(float min, float max)

@@ -6,7 +6,7 @@ public class MBStatsManager : MonoBehaviour {
     /// <summary>
     /// Each list must be ascending, because the check stops at the first threshold not yet reached.
     /// </summary>
-    private int[] critterCountTresholds = { 100, 500, 1000, 5000 };
+    private int[] critterCountThresholds = { 100, 500, 1000, 5000 };
     private int[] roachCountThresholds = { 10, 100, 1000, 53596 };
     
     private static MBGameCenterManager gameCenter;
@@ -52,7 +52,7 @@ public class MBStatsManager : MonoBehaviour {
             // The critter layer counts as a critter; every other root cut counts as a roach.
             if (m.Obj.layer == MBGameManager.critterLayer){
                 numCrittersCut++;
-                CheckTieredAchievements(critterCounterKey, numCrittersCut, critterCountTresholds);
+                CheckTieredAchievements(critterCounterKey, numCrittersCut, critterCountThresholds);
             }else{
                 numRoachesCut++;
                 CheckTieredAchievements(roachCounterKey, numRoachesCut, roachCountThresholds);
@@ -110,7 +110,7 @@ public class MBStatsManager : MonoBehaviour {
         
         
         PlayerPrefs.SetInt(critterCounterKey, numCrittersCut);
-        CalcTieredAchievementProgress(critterCounterKey, numCrittersCut, critterCountTresholds);
+        CalcTieredAchievementProgress(critterCounterKey, numCrittersCut, critterCountThresholds);
     
         PlayerPrefs.SetInt(roachCounterKey, numRoachesCut);
         CalcTieredAchievementProgress(roachCounterKey, numRoachesCut, roachCountThresholds);

@@ -399,9 +399,9 @@ public class MBSwipe : MonoBehaviour
 
     protected bool CheckSwipeMovedEnough(Vector3 refPoint)
     {
-        var lsNaamIsLast = points.Last.Value;
+        var lsLastP = points.Last.Value;
 
-        var diff = refPoint - lsNaamIsLast.screenPoint;
+        var diff = refPoint - lsLastP.screenPoint;
 
         // Squared lengths avoid a square root; 2.5 pixels compares against 6.25.
         return (diff.sqrMagnitude >= (minSampleDistance * minSampleDistance));
@@ -479,9 +479,9 @@ public class MBSwipe : MonoBehaviour
 
         Quaternion sliceRotation = Quaternion.FromToRotation(Vector3.up, direction);
 
-        var m_SliceImg = ObjectPoolManager.CreatePooled( sliceImg, guiPos, sliceRotation );
+        var sliceObj = ObjectPoolManager.CreatePooled( sliceImg, guiPos, sliceRotation );
 
-        var spriteSlice = m_SliceImg.GetComponent<MBGuiSpriteSlice>();
+        var spriteSlice = sliceObj.GetComponent<MBGuiSpriteSlice>();
 
         // The sprite receives the squared length of the swipe step in world units, or of the
         // fallback direction.

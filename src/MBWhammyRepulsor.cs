@@ -9,19 +9,19 @@ public class MBWhammyRepulsor : MonoBehaviour
     private Rigidbody parentBody;
     private Quaternion zRotation;
     
-    protected Transform repulsorTranform;
+    protected Transform repulsorTransform;
 
     private void Awake()
     {
-        repulsorTranform = transform;
+        repulsorTransform = transform;
 
         // This needs a parent with a Rigidbody.
-        parentBody = repulsorTranform.parent.rigidbody;
+        parentBody = repulsorTransform.parent.rigidbody;
 
         zRotation = Quaternion.LookRotation( Vector3.forward );
         // The rotation is pinned in world space and reapplied every frame, so the trigger does not
         // turn with the parent.
-        repulsorTranform.rotation = zRotation;
+        repulsorTransform.rotation = zRotation;
     }
 
     private void OnEnable()
@@ -33,7 +33,7 @@ public class MBWhammyRepulsor : MonoBehaviour
     {
         Profiler.StartProfile("Repulsor_Update");
         
-        repulsorTranform.rotation = zRotation;
+        repulsorTransform.rotation = zRotation;
 
         Profiler.EndProfile("Repulsor_Update");
     }

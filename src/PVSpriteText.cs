@@ -122,9 +122,9 @@ public class PVSpriteText : PVUIElement
 			obj.name = gameObject.name + i;
 			obj.transform.parent = gameObject.transform;
 			
-			Vector3 charPos2 = gameObject.transform.position;
-			charPos2.x += indentX;
-			obj.transform.position = charPos2;
+			Vector3 charPos = gameObject.transform.position;
+			charPos.x += indentX;
+			obj.transform.position = charPos;
 			
 			obj.layer = gameObject.layer;
 			
