@@ -1,9 +1,9 @@
 using Xunit;
 
-/// <summary>The joined iPhone paths and the Order Mode button (issue 4), through the program.</summary>
+/// <summary>The joined iPhone paths and the Order Mode button, through the program.</summary>
 public class JoinsTests
 {
-	// Also job 16's finger slice and title taps. "pressed a button" is printed by the touch path of the
+	// Also the finger slice and title taps. "pressed a button" is printed by the touch path of the
 	// UI manager only, "first hit" by the touch slice detector only (the first touch is also the mouse).
 	[Fact]
 	public void FingerTapsPressTitleButtonsAndASliceCutsALaunchedItem()

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The order record (job 18), in process.</summary>
+/// <summary>The order record, in process.</summary>
 public class OrderRecordTests
 {
 	static MBOrder Order(int ham, int sausage, int bacon, int wholeegg, int friedegg)
@@ -60,7 +60,7 @@ public class OrderRecordTests
 	}
 }
 
-/// <summary>The tiered achievements that stats (job 14) rest on, in process, with the desktop manager.</summary>
+/// <summary>The tiered achievements that stats rest on, in process, with the desktop manager.</summary>
 public class TieredAchievementTests
 {
 	[Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// In-process tests of the rules the jobs rest on: messages, pools, resource sets, timer text, tiered achievements and their reset.
+/// In-process tests of the rules the game rests on: messages, pools, resource sets, timer text, tiered achievements and their reset.
 /// </summary>
 public class RulesTests
 {

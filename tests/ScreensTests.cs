@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The menus and screens (jobs 2, 3, 5, 6, 8, 9 and 17), each run from the start as a user does.</summary>
+/// <summary>The menus and screens, each run from the start as a user does.</summary>
 public class ScreensTests
 {
 	const string toNewGame = "wait 3;click New Game;wait 2;";

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Stats and achievements (job 14), Game Center (job 15) and touch (job 16), through the program.</summary>
+/// <summary>Stats and achievements, Game Center and touch, through the program.</summary>
 public class StatsTests
 {
 	const string ClassicGame = "wait 3;click New Game;wait 2;click Classic;wait 2.2;";
