@@ -87,16 +87,18 @@ public class MBGameBase : MBGameState
 		waveItems = new List<GameObject>( 8 );
 		
 		// init mutator container
-		mutatorComponentList = new MBMutator[ mutatorList.Length ];
+		// objects without a mutator are left out, so the list holds no empty slot
+		List<MBMutator> mutators = new List<MBMutator>( mutatorList.Length );
 		for( int ii = 0; ii < mutatorList.Length; ii++ )
 		{
 			MBMutator mutator = mutatorList[ ii ].GetComponent<MBMutator>();
 			
 			if( mutator != null )
 			{
-				mutatorComponentList[ ii ] = mutator;
+				mutators.Add( mutator );
 			}
 		}
+		mutatorComponentList = mutators.ToArray();
 	}
 	
 	public override void StartState()
@@ -114,7 +116,7 @@ public class MBGameBase : MBGameState
 		// start any mutators flagged to start ASAP
 		foreach( MBMutator mutator in mutatorComponentList )
 		{
-			if( mutator != null && mutator.startImmediately )
+			if( mutator.startImmediately )
 			{
 				mutator._Start();
 			}
@@ -147,10 +149,7 @@ public class MBGameBase : MBGameState
 		
 		foreach( MBMutator mutator in mutatorComponentList )
 		{
-			if( mutator != null )
-			{
-				mutator._Stop();
-			}
+			mutator._Stop();
 		}
 	
 		// A forced collection when the state ends, rather than during play.
@@ -410,10 +409,7 @@ public class MBGameBase : MBGameState
 	{
 		foreach( MBMutator mutator in mutatorComponentList )
 		{
-			if( mutator != null )
-			{
-				mutator.SetDelegates( scoreDelegate, endDelegate );
-			}
+			mutator.SetDelegates( scoreDelegate, endDelegate );
 		}
 	}
 	
@@ -421,7 +417,7 @@ public class MBGameBase : MBGameState
 	{
 		foreach( MBMutator mutator in mutatorComponentList )
 		{
-			if( mutator != null && mutator.name == inName )
+			if( mutator.name == inName )
 			{
 				return mutator;
 			}

@@ -267,7 +267,7 @@ public class ModeRulesTests
 		tutorialObj.active = true;
 		tutorial._Start();
 		GameObject bug = Obj("Bug");
-		bug.layer = 9;
+		bug.layer = MBGameManager.roachLayer;
 		try
 		{
 			for (int i = 0; i < 4; i++) MBMessageSystem.Post(new MBMessageCut(bug, true));
